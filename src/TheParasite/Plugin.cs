@@ -9,10 +9,6 @@ using UnityEngine;
 using static Menu.SlugcatSelectMenu;
 using Color = UnityEngine.Color;
 using System.Threading;
-using MonoMod.RuntimeDetour;
-using MonoMod.Cil;
-using Mono.Cecil.Cil;
-using Mono.Cecil;
 using static TheParasite.PluginHud;
 
 using Debug = UnityEngine.Debug;

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using IL.Expedition;
-using IL.MoreSlugcats;
-using MoreSlugcats;
 using RWCustom;
-using SlugBase.SaveData;
 using UnityEngine;
-using static PathCost;
 using Random = UnityEngine.Random;
 namespace TheParasite;
 

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using TheParasite;
+using Xunit;
+
+// The mod keeps static state, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TheParasite.Tests;
+
+// Loads the plug-in once, as the start does, and starts each test's session after the mod's own
+// reset (Start on the select menu).
+static class Mod
+{
+	public static readonly RainWorld rainWorld = new();
+
+	static Mod()
+	{
+		Host.ModFolder = Path.Combine(AppContext.BaseDirectory, "mod");
+		Host.LoadPlugin(typeof(Plugin).Assembly);
+		rainWorld.OnModsInit();
+	}
+
+	public static RainWorldGame Story(string character = "Parasite")
+	{
+		new Menu.SlugcatSelectMenu().Singal(null, "START");
+		return Host.StartStory(rainWorld, character);
+	}
+
+	public static RainWorldGame Arena(int players)
+	{
+		new Menu.SlugcatSelectMenu().Singal(null, "START");
+		return Host.StartArena(rainWorld, "Parasite", players);
+	}
+
+	public static T Spawn<T>(RainWorldGame game, string template, int x) where T : Creature => (T)Host.Spawn(game.cameras[0].room, template, x, 5).realizedCreature;
+
+	public static Player Player(RainWorldGame game, int number = 0) => (Player)game.Players[number].realizedCreature;
+}
