@@ -119,6 +119,7 @@ public class Creature : PhysicalObject
 			s.grasps[g]?.Release();
 			s.grasps[g] = new Grasp(s, o, g, chunk);
 			o.grabbedBy.Add(s.grasps[g]);
+			if (o is Player player && s is not Player) player.dangerGrasp = s.grasps[g];
 			return true;
 		});
 
@@ -161,11 +162,16 @@ public class Player : Creature, HUD.IOwnAHUD
 		graphicsModule = new PlayerGraphics(this);
 	}
 	public PlayerState playerState => abstractCreature.state as PlayerState;
-	// A grasp on the player by a creature that is not a player.
-	public Grasp dangerGrasp => grabbedBy.FirstOrDefault(g => g.grabber is not Player);
+	// A grasp on the player by a creature that is not a player: set by the grab, found anew on
+	// each update.
+	public Grasp dangerGrasp;
 	public void AddFood(int add) => playerState.foodInStomach += add;
 	public override void Die() => On.Player.Call_Die(this, s => base.Die());
-	public override void Update(bool eu) => On.Player.Call_Update(this, eu, (s, e) => base.Update(e));
+	public override void Update(bool eu) => On.Player.Call_Update(this, eu, (s, e) =>
+	{
+		s.dangerGrasp = s.grabbedBy.FirstOrDefault(g => g.grabber is not Player);
+		base.Update(e);
+	});
 	public float DeathByBiteMultiplier() => On.Player.Call_DeathByBiteMultiplier(this, s => 0.5f);
 
 	public void ThrowObject(int grasp, bool eu) => On.Player.Call_ThrowObject(this, grasp, eu, (s, g, e) =>

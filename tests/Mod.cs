@@ -21,16 +21,28 @@ static class Mod
 		rainWorld.OnModsInit();
 	}
 
+	public static void Reset() => new Menu.SlugcatSelectMenu().Singal(null, "START");
+
 	public static RainWorldGame Story(string character = "Parasite")
 	{
-		new Menu.SlugcatSelectMenu().Singal(null, "START");
+		Reset();
 		return Host.StartStory(rainWorld, character);
 	}
 
 	public static RainWorldGame Arena(int players)
 	{
-		new Menu.SlugcatSelectMenu().Singal(null, "START");
+		Reset();
 		return Host.StartArena(rainWorld, "Parasite", players);
+	}
+
+	// A story game in which a lizard has bitten the Parasite to death and is now possessed by it.
+	public static (RainWorldGame, Player, Lizard) Possessed()
+	{
+		RainWorldGame game = Story();
+		Player player = Player(game);
+		var lizard = Spawn<Lizard>(game, "GreenLizard", 14);
+		lizard.Bite(player.mainBodyChunk);
+		return (game, player, lizard);
 	}
 
 	public static T Spawn<T>(RainWorldGame game, string template, int x) where T : Creature => (T)Host.Spawn(game.cameras[0].room, template, x, 5).realizedCreature;

@@ -199,13 +199,14 @@ class Plugin : BaseUnityPlugin
 	private void PauseMenu_Singal(On.Menu.PauseMenu.orig_Singal orig, Menu.PauseMenu self, Menu.MenuObject sender, string message)
 	{
 		orig(self, sender, message);
-		// Restart and both exit messages end the session, so control state is reset; storyPlayer
-		// is left as it is here.
+		// Restart and both exit messages end the session, so control state and storyPlayer are
+		// reset.
 		if (message == "RESTART" || message == "EXIT" || message == "YES_EXIT")
 		{
 			controllingPlayer.Clear();
 			timers.ToList().ForEach(x => x.Value.Dispose());
 			timers.Clear();
+			Possession.storyPlayer = null;
 		}
 	}
 

@@ -300,13 +300,14 @@ static class Possession
         }
 
         // A kill tag that isn't a realized player counts as removable. A player still alive here
-        // loses it, so Revive below returns early for that player.
+        // loses it, unless the hit above marked it to be hurt: that player keeps the attacker as
+        // kill tag, so Revive below kills it.
         bool removeKillTag = self.killTag != null &&
                              (self.killTag.realizedCreature == null ||
                               (self.killTag.realizedCreature != null && !(self.killTag.realizedCreature is Player))
                              );
         Plugin.ConsoleWrite("Remove killtag : " + removeKillTag);
-        if (self is Player && !self.dead && removeKillTag)
+        if (self is Player && !self.dead && removeKillTag && !hurt)
         {
             self.SetKillTag(null);
         }
