@@ -36,10 +36,9 @@ internal class PluginHud : HudPart
             this.fContainer.AddChild(pixels[i]);
         }
 
-        // This copies the array reference, so both fields share one array; the value written to
-        // lastBodyPositions is then overwritten by bodyPositions in the same step, which leaves no
-        // gap to interpolate.
-        lastBodyPositions = bodyPositions;
+        // lastBodyPositions is an array of its own, so Draw can interpolate from the last position
+        // to the new one.
+        lastBodyPositions = new Vector2[4];
 	}
 
     public override void Draw(float timeStacker)
