@@ -32,7 +32,7 @@ void Story()
 	var lizard = (Lizard)Host.Spawn(room, "GreenLizard", 14, 5).realizedCreature;
 	Creature fly = Host.Spawn(room, "Fly", 20, 5).realizedCreature;
 
-	Console.WriteLine("== A lizard bites the player");
+	Console.WriteLine($"== A lizard (meanness {lizard.spawnDataEvil}) bites the player");
 	lizard.Bite(player.mainBodyChunk);
 	Console.WriteLine($"player dead: {player.dead}, kill tag: {player.killTag}; lizard controlled: {lizard.abstractCreature.controlled}, holds: {lizard.grasps[0]?.grabbed}");
 	Console.WriteLine($"camera follows: {game.cameras[0].followAbstractCreature}; sounds: {string.Join(", ", room.soundsPlayed)}; sparks: {room.updateList.OfType<Spark>().Count()}, shock waves: {room.updateList.OfType<ShockWave>().Count()}");

@@ -35,15 +35,19 @@ static class Mod
 		return Host.StartArena(rainWorld, "Parasite", players);
 	}
 
-	// A story game in which a lizard has bitten the Parasite to death and is now possessed by it.
-	public static (RainWorldGame, Player, Lizard) Possessed()
+	// A story game in which a creature has killed the Parasite, a lizard by its bite, another by
+	// a hit, and is now possessed by it.
+	public static (RainWorldGame, Player, T) Possessed<T>(string template) where T : Creature
 	{
 		RainWorldGame game = Story();
 		Player player = Player(game);
-		var lizard = Spawn<Lizard>(game, "GreenLizard", 14);
-		lizard.Bite(player.mainBodyChunk);
-		return (game, player, lizard);
+		var killer = Spawn<T>(game, template, 14);
+		if (killer is Lizard lizard) lizard.Bite(player.mainBodyChunk);
+		else player.Violence(killer.mainBodyChunk, null, player.mainBodyChunk, null, Creature.DamageType.Bite, 0.5f, 0f);
+		return (game, player, killer);
 	}
+
+	public static (RainWorldGame, Player, Lizard) Possessed() => Possessed<Lizard>("GreenLizard");
 
 	public static T Spawn<T>(RainWorldGame game, string template, int x) where T : Creature => (T)Host.Spawn(game.cameras[0].room, template, x, 5).realizedCreature;
 

@@ -397,9 +397,9 @@ static class Possession
         if (self.abstractCreature.controlled && self.room.game.IsStorySession && (self is Spider or BigSpider))
         {
             Plugin.ConsoleWrite($"LightSource : {lightSource}, Controlled : {self.abstractCreature.controlled}");
-            // The first controlled spider is remembered. Its death is what removes the light
-            // further down.
-            if (controlledSpider == null) controlledSpider = self;
+            // The controlled spider is remembered. Its death is what removes the light further
+            // down.
+            controlledSpider = self;
             if (lightSource == null)
             {
                 lightSource = new LightSource(self.firstChunk.pos, false, new Color(1f, 0.2f, 0f), self);
@@ -728,11 +728,10 @@ static class Possession
             {
                 if (self.safariControlled)
                 {
-                    // Despite its name, this flag is true only when the spider's AI relationship
-                    // to the target is Ignores.
+                    // The flag is true when the spider's AI relationship to the target is Eats.
                     bool canEat = ((self.AI as ArtificialIntelligence).DynamicRelationship(
                         (otherObject as Creature).abstractCreature).type ==
-                                   CreatureTemplate.Relationship.Type.Ignores);
+                                   CreatureTemplate.Relationship.Type.Eats);
                     // The grab needs the pickup button and the target ahead of the spider, meaning
                     // a positive dot product between the spider's facing and the direction to the
                     // target.
@@ -848,9 +847,9 @@ static class Possession
         orig.Invoke(self, abstractCreature, world);
         if (Plugin.MeanLizards.TryGet(world.game, out var meanness))
         {
-            // The evil value is lowered to the configured meanness when it is higher. It is never
-            // raised. This runs in the constructor, so only newly realized lizards are affected.
-            self.spawnDataEvil = Mathf.Min(self.spawnDataEvil, meanness);
+            // The evil value is raised to the configured meanness when it is lower. It is never
+            // lowered. This runs in the constructor, so only newly realized lizards are affected.
+            self.spawnDataEvil = Mathf.Max(self.spawnDataEvil, meanness);
         }
     }
 
