@@ -37,6 +37,8 @@ void Story()
 	Console.WriteLine($"player dead: {player.dead}, kill tag: {player.killTag}; lizard controlled: {lizard.abstractCreature.controlled}, holds: {lizard.grasps[0]?.grabbed}");
 	Console.WriteLine($"camera follows: {game.cameras[0].followAbstractCreature}; sounds: {string.Join(", ", room.soundsPlayed)}; sparks: {room.updateList.OfType<Spark>().Count()}, shock waves: {room.updateList.OfType<ShockWave>().Count()}");
 
+	Console.WriteLine($"pause menu's control map: {string.Join(" | ", new Menu.PauseMenu().controlMap.controlLabels.Select(l => l.text))}");
+
 	Console.WriteLine("== Updates run; the lizard reads player 0's controls");
 	RWInput.inputs[0] = new Player.InputPackage { x = 1, pckp = true };
 	for (int i = 0; i < 5; i++) game.Update();
@@ -53,6 +55,13 @@ void Story()
 	game.cameras[0].DrawUpdate(1f);
 	FSprite[] sprites = game.cameras[0].spriteLeasers[(IDrawable)reborn.graphicsModule].sprites;
 	Console.WriteLine($"HUD owner is the new body: {game.cameras[0].hud.owner == reborn}; sprites: {sprites[3].element.name} {sprites[3].color} at depth {sprites[3].depth} (hips {sprites[5].depth}), {sprites[9].element.name}");
+
+	Console.WriteLine("== With More Slugcats on, the new body throws a spear");
+	ModManager.MSC = true;
+	var spear = new Spear(new AbstractPhysicalObject(game.world, reborn.abstractCreature.pos, game.GetNewID()));
+	reborn.Grab(spear, 0, 0, Creature.Grasp.Shareability.CanNotShare, 0.5f, true, false);
+	reborn.ThrowObject(0, false);
+	Console.WriteLine($"spear {spear.mode}; Parasite from More Slugcats: {SlugcatStats.IsSlugcatFromMSC(reborn.SlugCatClass)}");
 }
 
 void Arena()
