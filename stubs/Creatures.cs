@@ -77,7 +77,7 @@ public class Weapon : PhysicalObject
 {
 	public Mode mode;
 	public Weapon(AbstractPhysicalObject abstractPhysicalObject) : base(abstractPhysicalObject, 0.07f) { }
-	public enum Mode { Free, Carried, Thrown }
+	public enum Mode { Free, Thrown }
 }
 
 public class Spear : Weapon
@@ -136,7 +136,7 @@ public class Creature : PhysicalObject
 		if (s.safariControlled) s.SafariControlInputUpdate(0);
 	});
 
-	public enum DamageType { Blunt, Stab, Bite, Electric }
+	public enum DamageType { Stab, Bite }
 
 	public class Grasp
 	{
@@ -149,7 +149,7 @@ public class Creature : PhysicalObject
 			if (grabber.grasps[graspUsed] == this) grabber.grasps[graspUsed] = null;
 			grabbed.grabbedBy.Remove(this);
 		}
-		public enum Shareability { CanNotShare, NonExclusive }
+		public enum Shareability { CanNotShare }
 	}
 }
 

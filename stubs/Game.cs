@@ -183,14 +183,12 @@ public class UpdatableAndDeletable
 
 public class Spark : UpdatableAndDeletable
 {
-	public Vector2 pos;
-	public Spark(Vector2 pos, Vector2 vel, Color color, object lizard, int standardLifeTime, int exceptionalLifeTime) => this.pos = pos;
+	public Spark(Vector2 pos, Vector2 vel, Color color, object lizard, int standardLifeTime, int exceptionalLifeTime) { }
 }
 
 public class ShockWave : UpdatableAndDeletable
 {
-	public Vector2 pos;
-	public ShockWave(Vector2 pos, float size, float intensity, int lifeTime, bool highLayer) => this.pos = pos;
+	public ShockWave(Vector2 pos, float size, float intensity, int lifeTime, bool highLayer) { }
 }
 
 public class WaterDrip : UpdatableAndDeletable
@@ -204,8 +202,7 @@ public class LightSource : UpdatableAndDeletable
 	public float? setRad, setAlpha;
 	public float affectedByPaletteDarkness;
 	public Color color;
-	public UpdatableAndDeletable tiedToObject;
-	public LightSource(Vector2 pos, bool environmentalLight, Color color, UpdatableAndDeletable tiedToObject) { setPos = pos; this.color = color; this.tiedToObject = tiedToObject; }
+	public LightSource(Vector2 pos, bool environmentalLight, Color color, UpdatableAndDeletable tiedToObject) { setPos = pos; this.color = color; }
 }
 
 public class ShelterDoor : UpdatableAndDeletable
