@@ -25,7 +25,7 @@ class Plugin : BaseUnityPlugin
 	private const int TAIL_TIP = 6;
 	private const int HEAD = 9;
 	public static readonly PlayerFeature<bool> PossessesOnDeath = PlayerBool("theparasite/possesses_on_death");
-	public static readonly PlayerFeature<bool> InstainstantKill = PlayerBool("theparasite/instant_kill");
+	public static readonly PlayerFeature<bool> InstantKill = PlayerBool("theparasite/instant_kill");
 	public static readonly PlayerFeature<bool> NoSpearInCampaign = PlayerBool("theparasite/no_spear_in_campaign");
     public static readonly PlayerFeature<bool> ParasiteHead = PlayerBool("theparasite/parasite_head");
 	public static readonly GameFeature<float> MeanLizards = GameFloat("theparasite/mean_lizards");

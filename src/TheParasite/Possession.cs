@@ -165,7 +165,7 @@ static class Possession
         // When instant kill is on, any dangerous grasp kills the player at once, and the grabber
         // becomes the kill tag.
         if (self.dangerGrasp != null && self.dangerGrasp.grabber != null &&
-            Plugin.InstainstantKill.TryGet(self, out bool instainstantKill) && instainstantKill)
+            Plugin.InstantKill.TryGet(self, out bool instantKill) && instantKill)
         {
             self.Die();
             self.SetKillTag(self.dangerGrasp.grabber.abstractCreature);
@@ -202,8 +202,8 @@ static class Possession
     {
         // The bite multiplier becomes 100 only when instant kill is set and the class is Parasite.
         // In every other case the original value is kept.
-        if (Plugin.InstainstantKill.TryGet(self, out bool possessesOnDeath) &&
-            possessesOnDeath)
+        if (Plugin.InstantKill.TryGet(self, out bool instantKill) &&
+            instantKill)
         {
             if (self.SlugCatClass == new SlugcatStats.Name("Parasite"))
             {
@@ -258,7 +258,7 @@ static class Possession
         Plugin.ConsoleWrite("Damage : " + damage.ToString());
         // Players without instant kill take ordinary violence and skip all the possession logic
         // below.
-        if (self != null && self is Player && !(Plugin.InstainstantKill.TryGet(self as Player, out bool instainstantKill) && instainstantKill))
+        if (self != null && self is Player && !(Plugin.InstantKill.TryGet(self as Player, out bool instantKill) && instantKill))
         {
             orig.Invoke(self, source, directionAndMomentum, hitChunk, hitAppendage, type, damage, stunBonus);
             return;
@@ -333,7 +333,7 @@ static class Possession
         bool pacifying)
     {
         // Players without instant kill grab normally, with no side effects.
-        if (self is Player && !(Plugin.InstainstantKill.TryGet(self as Player, out bool instainstantKill) && instainstantKill))
+        if (self is Player && !(Plugin.InstantKill.TryGet(self as Player, out bool instantKill) && instantKill))
         {
             return orig.Invoke(self, obj, graspUsed, chunkGrabbed, shareability, dominance, overrideEquallyDominant, pacifying);
         }
