@@ -21,7 +21,7 @@ public class LookTests : IDisposable
 	}
 
 	[Fact]
-	public void ParasiteHeadAndFaceUseTheAtlasAndTheFaceIsColouredInStoryAboveTheHips()
+	public void ParasiteHeadAndFaceUseTheAtlasAndTheHeadIsColouredInStoryAboveTheHips()
 	{
 		FSprite[] sprites = Drawn(Mod.Story());
 		Assert.Equal("ParasiteHeadA0", sprites[3].element.name);

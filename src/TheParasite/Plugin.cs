@@ -20,10 +20,10 @@ namespace TheParasite;
 class Plugin : BaseUnityPlugin
 {	
 	private const string MOD_ID = "ixtato.theparasite";
-	private const int FACE = 3;
+	private const int HEAD = 3;
 	private const int HIPS = 5;
 	private const int TAIL_TIP = 6;
-	private const int HEAD = 9;
+	private const int FACE = 9;
 	public static readonly PlayerFeature<bool> PossessesOnDeath = PlayerBool("theparasite/possesses_on_death");
 	public static readonly PlayerFeature<bool> InstantKill = PlayerBool("theparasite/instant_kill");
 	public static readonly PlayerFeature<bool> NoSpearInCampaign = PlayerBool("theparasite/no_spear_in_campaign");
@@ -108,32 +108,32 @@ class Plugin : BaseUnityPlugin
 	private void PlayerGraphics_DrawSprites(On.PlayerGraphics.orig_DrawSprites orig, PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
 	{
 		orig(self, sLeaser, rCam, timeStacker, camPos);
-		FSprite face = sLeaser.sprites[FACE];
+		FSprite head = sLeaser.sprites[HEAD];
 		if ( ParasiteHead.TryGet(self.player, out bool customSprite) && customSprite)
 		{
-			// The face has to draw above the hips and tail tip; both are moved behind it whenever
+			// The head has to draw above the hips and tail tip; both are moved behind it whenever
 			// its depth is not above the hips.
-			if (sLeaser.sprites[FACE].depth <= sLeaser.sprites[HIPS].depth)
+			if (sLeaser.sprites[HEAD].depth <= sLeaser.sprites[HIPS].depth)
 			{
-				sLeaser.sprites[HIPS].MoveBehindOtherNode(face);
-				sLeaser.sprites[TAIL_TIP].MoveBehindOtherNode(face);
+				sLeaser.sprites[HIPS].MoveBehindOtherNode(head);
+				sLeaser.sprites[TAIL_TIP].MoveBehindOtherNode(head);
 			}
 			// The check on the "Parasite" prefix stops the name from growing on every frame, for
 			// example "HeadA0" becoming "ParasiteParasiteHeadA0".
-			if(!face.element.name.Contains("Parasite")){
-			    face.SetElementByName("Parasite"+face.element.name);
+			if(!head.element.name.Contains("Parasite")){
+			    head.SetElementByName("Parasite"+head.element.name);
         	}
 
 			Color color = new Color();
 			ColorUtility.TryParseHtmlString("#5B240B", out color);
-			// The face colour is forced only in story sessions, so arena colours stay as they are.
-			if(sLeaser.sprites[FACE].color != color && rCam.room!=null && rCam.room.world.game.IsStorySession)
+			// The head colour is forced only in story sessions, so arena colours stay as they are.
+			if(sLeaser.sprites[HEAD].color != color && rCam.room!=null && rCam.room.world.game.IsStorySession)
 			{
-				sLeaser.sprites[FACE].color = color; 
+				sLeaser.sprites[HEAD].color = color; 
 			}
-			FSprite head = sLeaser.sprites[HEAD];
-			if(!head.element.name.Contains("Parasite")){
-			    head.SetElementByName("Parasite"+head.element.name);
+			FSprite face = sLeaser.sprites[FACE];
+			if(!face.element.name.Contains("Parasite")){
+			    face.SetElementByName("Parasite"+face.element.name);
         	}
 		}
 	}
