@@ -31,6 +31,7 @@ public class LoadTests
 	[Fact]
 	public void DebugCommandAnswersOneAndTwoInGreenAndNoArgumentInRed()
 	{
+		Mod.Reset();
 		var output = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(output);

@@ -54,6 +54,7 @@ public class LookTests : IDisposable
 	[Fact]
 	public void ParasiteCountsAsAMoreSlugcatsSlugcat()
 	{
+		Mod.Reset();
 		Assert.True(SlugcatStats.IsSlugcatFromMSC(new SlugcatStats.Name("Parasite")));
 		Assert.True(SlugcatStats.IsSlugcatFromMSC(new SlugcatStats.Name("Gourmand")));
 		Assert.False(SlugcatStats.IsSlugcatFromMSC(SlugcatStats.Name.White));
