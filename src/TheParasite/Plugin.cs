@@ -124,8 +124,7 @@ class Plugin : BaseUnityPlugin
 			    head.SetElementByName("Parasite"+head.element.name);
         	}
 
-			Color color = new Color();
-			ColorUtility.TryParseHtmlString("#5B240B", out color);
+			ColorUtility.TryParseHtmlString("#5B240B", out Color color);
 			// The head colour is forced only in story sessions, so arena colours stay as they are.
 			if(sLeaser.sprites[HEAD].color != color && rCam.room!=null && rCam.room.world.game.IsStorySession)
 			{

@@ -60,11 +60,11 @@ internal class PluginHud : HudPart
                         // from chunk 0 to chunk 1, in screen space.
                         this.bodyPositions[i] = (realizedCreature.bodyChunks.Length > 1 ? Vector2.Lerp(realizedCreature.bodyChunks[0].pos, realizedCreature.bodyChunks[1].pos, 0.33333334f) : realizedCreature.bodyChunks[0].pos) - GetCamera(realizedCreature).pos;
                         // The marker is raised 40 px above the body.
-                        Vector2 vector = Vector2.Lerp(this.lastBodyPositions[i], this.bodyPositions[i], timeStacker) + new Vector2(0.01f, 40f);
-                        pixel.x = vector.x;
-                        pixel.y = vector.y;
-                        gradient.x = vector.x;
-                        gradient.y = vector.y;
+                        Vector2 markerPos = Vector2.Lerp(this.lastBodyPositions[i], this.bodyPositions[i], timeStacker) + new Vector2(0.01f, 40f);
+                        pixel.x = markerPos.x;
+                        pixel.y = markerPos.y;
+                        gradient.x = markerPos.x;
+                        gradient.y = markerPos.y;
                         
                         if (realizedCreature.room.game.IsArenaSession)
                         {
@@ -96,7 +96,7 @@ internal class PluginHud : HudPart
     public static Creature GetRealizedCreature(int index)
     {
         // When nothing is controlled, this returns early and skips building the lookup array.
-        if (Plugin.controllingPlayer.Keys.ToList().Count() > 0)
+        if (Plugin.controllingPlayer.Count > 0)
         {
             if (GetControlledAbstractCreatures()?[index] != null)
                 return GetControlledAbstractCreatures()[index]?.realizedCreature;

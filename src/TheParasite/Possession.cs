@@ -109,9 +109,9 @@ static class Possession
                         {
                             // Flies, players, slugcats, dead creatures and creatures already under
                             // control are never candidates.
-                            bool isFly = self.room.physicalObjects[i][j] as Creature is Fly;
+                            bool isFly = self.room.physicalObjects[i][j] is Fly;
                             if (!(self.room.physicalObjects[i][j] as Creature).dead &&
-                                !(self.room.physicalObjects[i][j] as Creature is Player) &&
+                                !(self.room.physicalObjects[i][j] is Player) &&
                                 (self.room.physicalObjects[i][j] as Creature).Template !=
                                 StaticWorld.GetCreatureTemplate("Slugcat") &&
                                 !(self.room.physicalObjects[i][j] as Creature).abstractCreature.controlled && !isFly)
@@ -224,18 +224,16 @@ static class Possession
     public static void Creature_SafariControlInputUpdate(On.Creature.orig_SafariControlInputUpdate orig, Creature self,
         int playerIndex)
     {
-        int num = playerIndex;
         // Input is remapped only with more than one player. Each controlled creature then reads
         // the controls of the player who possesses it rather than the index it was given. With a
         // single player, the given index is used unchanged.
-        bool flag = self.room.world.game.session.Players.Count > 1 &&
-                    Plugin.controllingPlayer.ContainsKey(self.abstractCreature);
-        if (flag)
+        if (self.room.world.game.session.Players.Count > 1 &&
+            Plugin.controllingPlayer.ContainsKey(self.abstractCreature))
         {
-            num = Plugin.controllingPlayer[self.abstractCreature].playerState.playerNumber;
+            playerIndex = Plugin.controllingPlayer[self.abstractCreature].playerState.playerNumber;
         }
 
-        orig.Invoke(self, num);
+        orig.Invoke(self, playerIndex);
     }
 
     /// <summary>
@@ -338,12 +336,11 @@ static class Possession
             return orig.Invoke(self, obj, graspUsed, chunkGrabbed, shareability, dominance, overrideEquallyDominant, pacifying);
         }
 
-        bool flag = orig.Invoke(self, obj, graspUsed, chunkGrabbed, shareability, dominance, overrideEquallyDominant, pacifying);
-        bool flag2 = self is Centipede;
+        bool grabbed = orig.Invoke(self, obj, graspUsed, chunkGrabbed, shareability, dominance, overrideEquallyDominant, pacifying);
         // A successful grab by a controlled creature that is not a centipede kills the grabbed
         // creature outright. The grabber becomes its kill tag, and Revive gets the chance to
         // return the possessing player.
-        if (flag && self != null && self.room != null && self.abstractCreature != null && self.abstractCreature.controlled && !flag2)
+        if (grabbed && self != null && self.room != null && self.abstractCreature != null && self.abstractCreature.controlled && !(self is Centipede))
         {
             if(self is Lizard) self.room.PlaySound(SoundID.Lizard_Jaws_Shut_Miss_Creature, self.mainBodyChunk);
             // The grabbed object may not be a creature. In that case there is no kill and the grab
@@ -359,7 +356,7 @@ static class Possession
             }
         }
 
-        return flag;
+        return grabbed;
     }
 
     /// <summary>
@@ -558,10 +555,10 @@ static class Possession
                 // The arena player slot is found by matching player number and is then replaced
                 // with the new body.
                 int index =
-                    (creature.room.game.GetArenaGameSession as ArenaGameSession).Players.FindIndex(sessionPlayer =>
+                    creature.room.game.GetArenaGameSession.Players.FindIndex(sessionPlayer =>
                         (sessionPlayer.realizedCreature as Player).playerState.playerNumber ==
                         basePlayer.playerState.playerNumber);
-                (creature.room.game.GetArenaGameSession as ArenaGameSession).Players[index] = abstractPlayer;
+                creature.room.game.GetArenaGameSession.Players[index] = abstractPlayer;
                 creature.room.abstractRoom.AddEntity(abstractPlayer);
                 abstractPlayer.RealizeInRoom();
             }
@@ -571,15 +568,15 @@ static class Possession
                 abstractPlayer.RealizeInRoom();
             }
 
-            creature.room.game.cameras[0].followAbstractCreature = (player as Creature).abstractCreature;
+            creature.room.game.cameras[0].followAbstractCreature = player.abstractCreature;
 
             // The game's player list points to the new body in place of the old one, if the old
             // one was listed.
             if (creature.room.game.Players != null &&
-                creature.room.game.Players.Contains((basePlayer as Creature).abstractCreature))
+                creature.room.game.Players.Contains(basePlayer.abstractCreature))
             {
-                creature.room.game.Players[creature.room.game.Players.IndexOf((basePlayer as Creature).abstractCreature)] =
-                    (player as Creature).abstractCreature;
+                creature.room.game.Players[creature.room.game.Players.IndexOf(basePlayer.abstractCreature)] =
+                    player.abstractCreature;
             }
 
             // The possession entry and its game-over timer are removed, so the 120-second timeout
