@@ -58,7 +58,7 @@ internal class PluginHud : HudPart
                         this.lastBodyPositions[i] = this.bodyPositions[i];
                         // For a multi-chunk creature, the marker anchor is one third of the way
                         // from chunk 0 to chunk 1, in screen space.
-                        this.bodyPositions[i] = (realizedCreature.bodyChunks.Length > 1 ? Vector2.Lerp(realizedCreature.bodyChunks[0].pos, realizedCreature.bodyChunks[1].pos, 0.33333334f) : realizedCreature.bodyChunks[0].pos) - GetCamera(realizedCreature).pos;
+                        this.bodyPositions[i] = (realizedCreature.bodyChunks.Length > 1 ? Vector2.Lerp(realizedCreature.bodyChunks[0].pos, realizedCreature.bodyChunks[1].pos, 1f / 3f) : realizedCreature.bodyChunks[0].pos) - GetCamera(realizedCreature).pos;
                         // The marker is raised 40 px above the body.
                         Vector2 markerPos = Vector2.Lerp(this.lastBodyPositions[i], this.bodyPositions[i], timeStacker) + new Vector2(0.01f, 40f);
                         pixel.x = markerPos.x;
