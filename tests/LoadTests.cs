@@ -31,7 +31,6 @@ public class LoadTests
 	[Fact]
 	public void DebugCommandAnswersOneAndTwoInGreenAndNoArgumentInRed()
 	{
-		Mod.Reset();
 		var output = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(output);

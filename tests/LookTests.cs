@@ -54,7 +54,6 @@ public class LookTests : IDisposable
 	[Fact]
 	public void ParasiteCountsAsAMoreSlugcatsSlugcat()
 	{
-		Mod.Reset();
 		Assert.True(SlugcatStats.IsSlugcatFromMSC(new SlugcatStats.Name("Parasite")));
 		Assert.True(SlugcatStats.IsSlugcatFromMSC(new SlugcatStats.Name("Gourmand")));
 		Assert.False(SlugcatStats.IsSlugcatFromMSC(SlugcatStats.Name.White));

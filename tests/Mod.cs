@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using TheParasite;
 using Xunit;
 
@@ -14,7 +15,9 @@ static class Mod
 {
 	public static readonly RainWorld rainWorld = new();
 
-	static Mod()
+	// Runs as the test assembly loads, so every test finds the mod loaded, whichever runs first.
+	[ModuleInitializer]
+	internal static void Load()
 	{
 		Host.ModFolder = Path.Combine(AppContext.BaseDirectory, "mod");
 		Host.LoadPlugin(typeof(Plugin).Assembly);
